@@ -7,7 +7,7 @@ namespace MonoMod.RuntimeDetour;
 
 public class Hook
 {
-	static readonly Dictionary<MethodBase, List<(MethodInfo method, object target)>> chains = [];
+	static readonly Dictionary<MethodBase, List<(MethodInfo method, object target, Delegate orig)>> chains = [];
 	[ThreadStatic] static bool callingOriginal;
 
 	public Hook(MethodBase from, Delegate to) : this(from, to.Method, to.Target) { }
@@ -22,7 +22,8 @@ public class Hook
 			var returnsValue = from is MethodInfo method && method.ReturnType != typeof(void);
 			new Harmony(nameof(Hook)).Patch(from, new HarmonyMethod(typeof(Hook), returnsValue ? nameof(Prefix) : nameof(VoidPrefix)));
 		}
-		chain.Add((to, target));
+		var below = chain.Count - 1;
+		chain.Add((to, target, Orig(to.GetParameters()[0].ParameterType, next => Run(from, below, next))));
 	}
 
 	static bool Prefix(MethodBase __originalMethod, object __instance, object[] __args, ref object __result)
@@ -50,8 +51,7 @@ public class Hook
 			callingOriginal = true;
 			return from.Invoke(selfAndArgs[0], selfAndArgs[1..]);
 		}
-		var (method, target) = chains[from][i];
-		var orig = Orig(method.GetParameters()[0].ParameterType, next => Run(from, i - 1, next));
+		var (method, target, orig) = chains[from][i];
 		return method.Invoke(target, [orig, .. selfAndArgs]);
 	}
 
