@@ -112,6 +112,7 @@ class Plugin : BaseUnityPlugin
 				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 2, vector3 - a * num3 - camPos + b);
 				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 3, vector3 + a * num3 - camPos + b);
 			}
+			vector2 = vector3;
 		}
 	}
 
