@@ -62,7 +62,7 @@ class Plugin : BaseUnityPlugin
 
 	private void DangleFruit_BitByPlayer(On.DangleFruit.orig_BitByPlayer orig, DangleFruit self, Creature.Grasp grasp, bool eu)
     {
-		self.room.PlaySound(self.bites == 0 ? SoundID.SS_AI_Talk_1 : SoundID.SS_AI_Talk_1, self.firstChunk.pos);
+		self.room.PlaySound(self.bites == 0 ? SoundID.SS_AI_Talk_2 : SoundID.SS_AI_Talk_1, self.firstChunk.pos);
 		orig(self, grasp, eu);
 	}
 
