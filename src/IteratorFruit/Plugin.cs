@@ -54,7 +54,6 @@ class Plugin : BaseUnityPlugin
 		// runs.
 		AbstractPhysicalObject abstractPhysicalObject = new AbstractPhysicalObject(self.room.world, AbstractPhysicalObject.AbstractObjectType.SSOracleSwarmer, null, self.abstractPhysicalObject.pos, self.room.game.GetNewID());
 		abstractPhysicalObject.RealizeInRoom();
-		SSOracleSwarmer ssOracleSwarmer = abstractPhysicalObject.realizedObject as SSOracleSwarmer;
 		self.room.PlaySound(self.bites == 0 ? SoundID.SS_AI_Talk_2 : SoundID.SS_AI_Talk_1, self.firstChunk.pos);
 		orig(self, weapon);
 
