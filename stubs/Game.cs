@@ -135,15 +135,12 @@ public class FAtlasManager
 
 public class FAtlas { }
 
-public class FFacetElementNode
+public class FSprite
 {
 	public string element;
 	public Color color;
 	public float scale = 1;
-}
 
-public class FSprite : FFacetElementNode
-{
 	protected FSprite() { }
 
 	public FSprite(string elementName, bool quadType) => element = Futile.atlasManager.GetElementWithName(elementName);

@@ -176,7 +176,7 @@ class Plugin : BaseUnityPlugin
 
 		for (int i = 0; i < 2; i++)
 		{
-			(sLeaser.sprites[i] as FFacetElementNode).element = Futile.atlasManager.GetElementWithName("FPhead0" + (3 - RWCustom.Custom.IntClamp(self.bites, 0, 2)));
+			sLeaser.sprites[i].element = Futile.atlasManager.GetElementWithName("FPhead0" + (3 - RWCustom.Custom.IntClamp(self.bites, 0, 2)));
 		}
 	}
 
