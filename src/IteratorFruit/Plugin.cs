@@ -76,25 +76,25 @@ class Plugin : BaseUnityPlugin
 
 	private void Stalk_DrawSprites(On.DangleFruit.Stalk.orig_DrawSprites orig, DangleFruit.Stalk self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos)
 	{
-		Vector2 vector2 = self.stuckPos;
-		float num = 0.5f;
+		Vector2 segmentStart = self.stuckPos;
+		float startHalfWidth = 0.5f;
 		for (int i = 0; i < self.segs.GetLength(0); i++)
 		{
 			// Fraction along the stalk, 0 at the first segment and 1 at the last; a single-segment
 			// stalk divides by zero here.
-			float num2 = i / (float)(self.segs.GetLength(0) - 1);
-			float num3 = Mathf.Lerp(0.5f, 0.5f, num2);
-			Vector2 vector3 = Vector2.Lerp(self.segs[i, 1], self.segs[i, 0], timeStacker);
+			float fraction = i / (float)(self.segs.GetLength(0) - 1);
+			float endHalfWidth = Mathf.Lerp(0.5f, 0.5f, fraction);
+			Vector2 segmentEnd = Vector2.Lerp(self.segs[i, 1], self.segs[i, 0], timeStacker);
 			// The last vertex pair follows the fruit while it is still attached.
 			if (i == self.segs.GetLength(0) - 1 && self.fruit != null)
 			{
-				vector3 = Vector2.Lerp(self.fruit.firstChunk.lastPos, self.fruit.firstChunk.pos, timeStacker);
+				segmentEnd = Vector2.Lerp(self.fruit.firstChunk.lastPos, self.fruit.firstChunk.pos, timeStacker);
 			}
-			Vector2 normalized = (vector2 - vector3).normalized;
-			Vector2 a = RWCustom.Custom.PerpendicularVector(normalized);
+			Vector2 direction = (segmentStart - segmentEnd).normalized;
+			Vector2 perpendicular = RWCustom.Custom.PerpendicularVector(direction);
 			// Snaps the point to a pixel centre so the thin strands don't shimmer.
-			vector3 = new Vector2(Mathf.Floor(vector3.x) + 0.5f, Mathf.Floor(vector3.y) + 0.5f);
-			Vector2[] array = new Vector2[]
+			segmentEnd = new Vector2(Mathf.Floor(segmentEnd.x) + 0.5f, Mathf.Floor(segmentEnd.y) + 0.5f);
+			Vector2[] strandOffsets = new Vector2[]
 			{
 				new Vector2(0.1f, 2.5f),
 				new Vector2(0.2f, 0f),
@@ -105,20 +105,20 @@ class Plugin : BaseUnityPlugin
 			// Stalk_InitiateSprites.
 			for (int j = 0; j < sLeaser.sprites.Length; j++)
 			{
-				Vector2 b = array[j];
-				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4, vector2 - a * num - camPos + b);
-				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 1, vector2 + a * num - camPos + b);
-				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 2, vector3 - a * num3 - camPos + b);
-				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 3, vector3 + a * num3 - camPos + b);
+				Vector2 strandOffset = strandOffsets[j];
+				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4, segmentStart - perpendicular * startHalfWidth - camPos + strandOffset);
+				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 1, segmentStart + perpendicular * startHalfWidth - camPos + strandOffset);
+				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 2, segmentEnd - perpendicular * endHalfWidth - camPos + strandOffset);
+				(sLeaser.sprites[j] as TriangleMesh).MoveVertice(i * 4 + 3, segmentEnd + perpendicular * endHalfWidth - camPos + strandOffset);
 			}
-			vector2 = vector3;
+			segmentStart = segmentEnd;
 		}
 	}
 
 	private void Stalk_ApplyPalette(On.DangleFruit.Stalk.orig_ApplyPalette orig, DangleFruit.Stalk self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)
 	{
 		orig(self, sLeaser, rCam, palette);
-		Color[] array = new Color[]
+		Color[] strandColors = new Color[]
 		{
 			new Color(0f, 0f, 1f),
 			new Color(1f, 0f, 0f),
@@ -128,7 +128,7 @@ class Plugin : BaseUnityPlugin
 		// Needs no more than four sprites, one per colour.
 		for (int i = 0; i < sLeaser.sprites.Length; i++)
 		{
-			sLeaser.sprites[i].color = array[i];
+			sLeaser.sprites[i].color = strandColors[i];
 		}
 	}
 
